@@ -14,7 +14,6 @@ namespace NationalInstruments.UI.WindowsForms
 		private Range _Range = new Range(0, 100);
 		private double _CoercionInterval;
 		private NumericFormatMode _FormatMode;
-		private NumericEditInteractionModes _InteractionMode = NumericEditInteractionModes.Text | NumericEditInteractionModes.ArrowKeys;
 
 		public NumericEdit()
 		{
@@ -45,10 +44,9 @@ namespace NationalInstruments.UI.WindowsForms
 		// Text lets the user type a value; ArrowKeys lets the arrow keys step it.
 		public NumericEditInteractionModes InteractionMode
 		{
-			get { return _InteractionMode; }
+			get { return (ReadOnly ? 0 : NumericEditInteractionModes.Text) | (InterceptArrowKeys ? NumericEditInteractionModes.ArrowKeys : 0); }
 			set
 			{
-				_InteractionMode = value;
 				ReadOnly = (value & NumericEditInteractionModes.Text) == 0;
 				InterceptArrowKeys = (value & NumericEditInteractionModes.ArrowKeys) != 0;
 			}
