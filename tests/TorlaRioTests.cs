@@ -68,9 +68,9 @@ namespace Tests
 			using(Window w = new Window())
 			{
 				w.Units.Take();
-				w.Find<Knob>("Dac2Knob").Value = 4.4;
-				Assert.Equal(new[] { "LC0001 FF 02 00 40" }, w.Units.Take());
-				Assert.Equal(4.4, w.Find<NumericEdit>("Dac2NumEdit").Value);
+				w.Find<Knob>("Dac2Knob").Value = 4;
+				Assert.Equal(new[] { "LC0001 FF 02 2E 3A" }, w.Units.Take());
+				Assert.Equal(4, w.Find<NumericEdit>("Dac2NumEdit").Value);
 			}
 		}
 
@@ -113,8 +113,8 @@ namespace Tests
 			{
 				w.Units.Take();
 				w.Find<ComboBox>("DeviceSelectionBox").SelectedIndex = 1;
-				w.Find<NumericEdit>("Dac3NumEdit").Value = 4.4;
-				Assert.Equal(new[] { "LC0002 FF 03 00 40" }, w.Units.Take());
+				w.Find<NumericEdit>("Dac3NumEdit").Value = 4;
+				Assert.Equal(new[] { "LC0002 FF 03 2E 3A" }, w.Units.Take());
 			}
 		}
 

@@ -561,19 +561,20 @@ namespace TorlaRio
 			_RemoteChannel = new RemoteChannelCallBack(this.AutomaticOutput);
 			_RemChan 						= new RemoteChannel(new EventHandler(this.RemoteOutput_Event));
 			_RemChan.Channel = SelectedOutputs.None;
-			// Setting Checked in code raises no Click event, so VoltResRadBut_Click does not run
-			// here and the coercion intervals keep their current settings until the user clicks a
-			// step button.
+			// Setting Checked in code raises no Click event, so VoltResRadBut_Click is called here
+			// to give all eight controls the 1 V step that is shown.
 			V1RadBut.Checked = true;
+			VoltResRadBut_Click(V1RadBut, EventArgs.Empty);
 			_ChangeDacVolt = true;
 			_ChangeDacVoltKnob = true;
 
 			// Set Ranges
 			Range Rnge = new Range(0,_DranoBex.MaxVoltage);
-			// Only the first two knobs and all four fields take the device limit; the Dac2 and
-			// Dac3 knobs keep the 0 to 8.8 range set in the layout.
+			// All four knobs and all four fields take the device limit.
 			Dac0Knob.Range = Rnge;
 			Dac1Knob.Range = Rnge;
+			Dac2Knob.Range = Rnge;
+			Dac3Knob.Range = Rnge;
 			Dac0NumEdit.Range = Rnge;
 			Dac1NumEdit.Range = Rnge;
 			Dac2NumEdit.Range = Rnge;
@@ -705,6 +706,7 @@ namespace TorlaRio
 			// device.
 			_About = new AboutForm("Device Serial Number: \r\n" + _DranoBex.GetSerialNumber(_ActiveDeviceNumber), _VersionNo);
 			_About.ShowDialog();
+			_About.Dispose();
 		}
 
 		/// <summary>

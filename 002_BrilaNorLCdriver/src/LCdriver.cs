@@ -61,6 +61,7 @@ namespace BrilaNor.LCdriver
             this._DacCmd = new byte[4];
 
             USBDeviceList targetDevice = new USBDeviceList(CyConst.DEVICES_CYUSB);
+            _NumberOfDevicesConnected = targetDevice.Count;
             if (targetDevice.Count > 0)
             {
                 // Only the first unit found is used here. _DevList stays null, so the DeviceNumber
