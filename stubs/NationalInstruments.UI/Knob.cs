@@ -101,9 +101,9 @@ namespace NationalInstruments.UI.WindowsForms
 			g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			using(SolidBrush back = new SolidBrush(CaptionBackColor))
 			using(SolidBrush fore = new SolidBrush(CaptionForeColor))
+			using(StringFormat centred = new StringFormat())
 			{
 				g.FillRectangle(back, 0, 0, Width, CaptionHeight);
-				StringFormat centred = new StringFormat();
 				centred.Alignment = StringAlignment.Center;
 				g.DrawString(Caption, CaptionFont ?? Font, fore, new RectangleF(0, 2, Width, CaptionHeight), centred);
 			}
