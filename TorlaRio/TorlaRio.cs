@@ -58,14 +58,14 @@ namespace TorlaRio
 		private System.Windows.Forms.CheckBox Trig3check;
 		
 		//Variables
-		private BrilaNor.LCdriver.LCdriver _DranoBex;//The LC-Driver
+		private BrilaNor.LCdriver.LCdriver _LCdriver;//The LC-Driver
 		private AboutForm _About = null;
 		/// <summary>
 		/// Zero-based index from the device list, passed to every driver call; it stays 0 until the
 		/// selection changes.
 		/// </summary>
 		private int _ActiveDeviceNumber;
-		private RemoteChannelCallBack _RemoteChannel;
+		private RemoteChannelCallBack _RemoteChannelCallBack;
 		private RemoteChannel _RemChan;
 		/// <summary>
 		/// Cleared by the knob handler so that the field update it causes does not write to the
@@ -534,7 +534,7 @@ namespace TorlaRio
 			{
 				try
 				{
-					_DranoBex = new BrilaNor.LCdriver.LCdriver(true);
+					_LCdriver = new BrilaNor.LCdriver.LCdriver(true);
 					Connected = true;
 				}
 				catch(Exception e)
@@ -551,14 +551,14 @@ namespace TorlaRio
 		}
 
 		/// <summary>
-		/// Requires _DranoBex from ConnectDevice and the controls from InitializeComponent, which
+		/// Requires _LCdriver from ConnectDevice and the controls from InitializeComponent, which
 		/// is why the constructor calls it last.
 		/// </summary>
 		private void InitialiseMembers()
 		{
 			// Delegate that RemoteOutput_Event passes to Invoke so that AutomaticOutput runs on
 			// the UI thread.
-			_RemoteChannel = new RemoteChannelCallBack(this.AutomaticOutput);
+			_RemoteChannelCallBack = new RemoteChannelCallBack(this.AutomaticOutput);
 			_RemChan 						= new RemoteChannel(new EventHandler(this.RemoteOutput_Event));
 			_RemChan.Channel = SelectedOutputs.None;
 			// Setting Checked in code raises no Click event, so VoltResRadBut_Click is called here
@@ -569,7 +569,7 @@ namespace TorlaRio
 			_ChangeDacVoltKnob = true;
 
 			// Set Ranges
-			Range Rnge = new Range(0,_DranoBex.MaxVoltage);
+			Range Rnge = new Range(0,_LCdriver.MaxVoltage);
 			// All four knobs and all four fields take the device limit.
 			Dac0Knob.Range = Rnge;
 			Dac1Knob.Range = Rnge;
@@ -588,14 +588,14 @@ namespace TorlaRio
 			_RemChan.Channel = SelectedOutputs.None;
 			
 			//Update Triggers
-			Trig1Chk.Checked = _DranoBex.TrigOut1;
-			Trig2Chk.Checked = _DranoBex.TrigOut2;
-			Trig3check.Checked = _DranoBex.TrigOut3;
-			Trig4check.Checked = _DranoBex.TrigOut4;
+			Trig1Chk.Checked = _LCdriver.TrigOut1;
+			Trig2Chk.Checked = _LCdriver.TrigOut2;
+			Trig3check.Checked = _LCdriver.TrigOut3;
+			Trig4check.Checked = _LCdriver.TrigOut4;
 			DeviceSelectionBox.Items.Clear();
 			// Adds one entry per reported unit with a one-based label, so with three units "Device
 			// 2" sits at index 1, and index 1 is the device number used.
-			for(int k=0;k<_DranoBex.NumberOfDevicesConnected; k++)
+			for(int k=0;k<_LCdriver.NumberOfDevicesConnected; k++)
 			{
 				string Str = "Device " + Convert.ToString(k+1);
 				DeviceSelectionBox.Items.Add(Str);
@@ -613,7 +613,7 @@ namespace TorlaRio
 		{
 			if(Dac0Knob.InvokeRequired)
 			{
-				this.Invoke( _RemoteChannel );
+				this.Invoke( _RemoteChannelCallBack );
 			}//End of if
 			else
 			{
@@ -704,7 +704,7 @@ namespace TorlaRio
 		{
 			// Builds a new About form on each click, showing the serial number of the active
 			// device.
-			_About = new AboutForm("Device Serial Number: \r\n" + _DranoBex.GetSerialNumber(_ActiveDeviceNumber), _VersionNo);
+			_About = new AboutForm("Device Serial Number: \r\n" + _LCdriver.GetSerialNumber(_ActiveDeviceNumber), _VersionNo);
 			_About.ShowDialog();
 			_About.Dispose();
 		}
@@ -776,25 +776,25 @@ namespace TorlaRio
 					// Setting the field raises its ValueChanged, which sees _ChangeDacVolt false,
 					// skips the device write, and sets the flag true again.
 					Dac0NumEdit.Value = Dac0Knob.Value;
-					_DranoBex.SetDACVoltage(Dac0Knob.Value, (byte)0, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac0Knob.Value, (byte)0, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac1Knob))
 				{
 					Dac1NumEdit.Value = Dac1Knob.Value;
-					_DranoBex.SetDACVoltage(Dac1Knob.Value, (byte)1, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac1Knob.Value, (byte)1, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac2Knob))
 				{
 					Dac2NumEdit.Value = Dac2Knob.Value;
-					_DranoBex.SetDACVoltage(Dac2Knob.Value, (byte)2, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac2Knob.Value, (byte)2, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac3Knob))
 				{
 					Dac3NumEdit.Value = Dac3Knob.Value;
-					_DranoBex.SetDACVoltage(Dac3Knob.Value, (byte)3, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac3Knob.Value, (byte)3, _ActiveDeviceNumber);
 				}//End of if
 			}//End of if
 			// Sets the flag back for the next event, including when this call was an echo from the
@@ -819,34 +819,34 @@ namespace TorlaRio
 					NumEdt.Value = 0;
 				}
 
-				if(NumEdt.Value>_DranoBex.MaxVoltage)
+				if(NumEdt.Value>_LCdriver.MaxVoltage)
 				{
-					NumEdt.Value = _DranoBex.MaxVoltage;
+					NumEdt.Value = _LCdriver.MaxVoltage;
 				}
 				if(sender.Equals(Dac0NumEdit))
 				{
 					// Setting the knob raises KnobValueChangeEvt, which skips its write because
 					// _ChangeDacVoltKnob is false and then sets that flag back to true.
 					Dac0Knob.Value = NumEdt.Value;
-					_DranoBex.SetDACVoltage(NumEdt.Value, (byte)0, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)0, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac1NumEdit))
 				{
 					Dac1Knob.Value = NumEdt.Value;
-					_DranoBex.SetDACVoltage(NumEdt.Value, (byte)1, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)1, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac2NumEdit))
 				{
 					Dac2Knob.Value = NumEdt.Value;
-					_DranoBex.SetDACVoltage(NumEdt.Value, (byte)2, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)2, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac3NumEdit))
 				{
 					Dac3Knob.Value = NumEdt.Value;
-					_DranoBex.SetDACVoltage(NumEdt.Value, (byte)3, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)3, _ActiveDeviceNumber);
 				}//End of if
 			}//End of if
 			_ChangeDacVolt = true;
@@ -880,13 +880,13 @@ namespace TorlaRio
 		{
 			// The check boxes have no handlers of their own, so trigger changes reach the device
 			// only when this button is pressed.
-			_DranoBex.SetTriggers(Trig1Chk.Checked, Trig2Chk.Checked, Trig3check.Checked, Trig4check.Checked, _ActiveDeviceNumber);
+			_LCdriver.SetTriggers(Trig1Chk.Checked, Trig2Chk.Checked, Trig3check.Checked, Trig4check.Checked, _ActiveDeviceNumber);
 			// Reads back the driver's trigger states so the boxes show what the driver reports
 			// rather than what was requested.
-			Trig1Chk.Checked = _DranoBex.TrigOut1;
-			Trig2Chk.Checked = _DranoBex.TrigOut2;
-			Trig3check.Checked = _DranoBex.TrigOut3;
-			Trig4check.Checked = _DranoBex.TrigOut4;
+			Trig1Chk.Checked = _LCdriver.TrigOut1;
+			Trig2Chk.Checked = _LCdriver.TrigOut2;
+			Trig3check.Checked = _LCdriver.TrigOut3;
+			Trig4check.Checked = _LCdriver.TrigOut4;
 		}
 
 		private void DeviceSelectionBox_SelectedIndexChanged(object sender, EventArgs e)
