@@ -182,7 +182,7 @@ namespace TorlaRio
 			this.Dac0NumEdit.FormatMode = NationalInstruments.UI.NumericFormatMode.CreateSimpleDoubleMode(3);
 			this.Dac0NumEdit.Location = new System.Drawing.Point(34, 289);
 			this.Dac0NumEdit.Name = "Dac0NumEdit";
-			this.Dac0NumEdit.OutOfRangeMode = (NationalInstruments.UI.NumericOutOfRangeMode)1;
+			this.Dac0NumEdit.OutOfRangeMode = NationalInstruments.UI.NumericOutOfRangeMode.CoerceToRange;
 			this.Dac0NumEdit.Range = new NationalInstruments.UI.Range(0, 8);
 			this.Dac0NumEdit.Size = new System.Drawing.Size(120, 20);
 			this.Dac0NumEdit.TabIndex = 1;
@@ -195,7 +195,7 @@ namespace TorlaRio
 			this.Dac1NumEdit.FormatMode = NationalInstruments.UI.NumericFormatMode.CreateSimpleDoubleMode(3);
 			this.Dac1NumEdit.Location = new System.Drawing.Point(203, 289);
 			this.Dac1NumEdit.Name = "Dac1NumEdit";
-			this.Dac1NumEdit.OutOfRangeMode = (NationalInstruments.UI.NumericOutOfRangeMode)1;
+			this.Dac1NumEdit.OutOfRangeMode = NationalInstruments.UI.NumericOutOfRangeMode.CoerceToRange;
 			this.Dac1NumEdit.Range = new NationalInstruments.UI.Range(0, 8);
 			this.Dac1NumEdit.Size = new System.Drawing.Size(120, 20);
 			this.Dac1NumEdit.TabIndex = 1;
@@ -405,7 +405,7 @@ namespace TorlaRio
 			this.Dac2NumEdit.FormatMode = NationalInstruments.UI.NumericFormatMode.CreateSimpleDoubleMode(3);
 			this.Dac2NumEdit.Location = new System.Drawing.Point(368, 289);
 			this.Dac2NumEdit.Name = "Dac2NumEdit";
-			this.Dac2NumEdit.OutOfRangeMode = (NationalInstruments.UI.NumericOutOfRangeMode)1;
+			this.Dac2NumEdit.OutOfRangeMode = NationalInstruments.UI.NumericOutOfRangeMode.CoerceToRange;
 			this.Dac2NumEdit.Range = new NationalInstruments.UI.Range(0, 8);
 			this.Dac2NumEdit.Size = new System.Drawing.Size(120, 20);
 			this.Dac2NumEdit.TabIndex = 12;
@@ -449,7 +449,7 @@ namespace TorlaRio
 			this.Dac3NumEdit.FormatMode = NationalInstruments.UI.NumericFormatMode.CreateSimpleDoubleMode(3);
 			this.Dac3NumEdit.Location = new System.Drawing.Point(541, 289);
 			this.Dac3NumEdit.Name = "Dac3NumEdit";
-			this.Dac3NumEdit.OutOfRangeMode = (NationalInstruments.UI.NumericOutOfRangeMode)1;
+			this.Dac3NumEdit.OutOfRangeMode = NationalInstruments.UI.NumericOutOfRangeMode.CoerceToRange;
 			this.Dac3NumEdit.Range = new NationalInstruments.UI.Range(0, 8);
 			this.Dac3NumEdit.Size = new System.Drawing.Size(120, 20);
 			this.Dac3NumEdit.TabIndex = 15;
@@ -644,8 +644,8 @@ namespace TorlaRio
 			{Dac3NumEdit.Focus();}
 		}
 		/// <summary>
-		/// For Output1 to Output4, the chosen output's field gets interaction mode 4 and the other
-		/// three get mode 1, then the chosen field takes focus; None restores the last clicked
+		/// For Output1 to Output4, the chosen output's field gets interaction mode ArrowKeys and the
+		/// other three get mode Text, then the chosen field takes focus; None restores the last clicked
 		/// control, and any other value does nothing.
 		/// </summary>
 		private void AutomaticOutput()
@@ -653,31 +653,31 @@ namespace TorlaRio
 			switch(_RemChan.Channel)
 			{
 				case SelectedOutputs.Output1:
-					Dac0NumEdit.InteractionMode = (NumericEditInteractionModes)4;
-					Dac1NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac2NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac3NumEdit.InteractionMode = (NumericEditInteractionModes)1;
+					Dac0NumEdit.InteractionMode = NumericEditInteractionModes.ArrowKeys;
+					Dac1NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac2NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac3NumEdit.InteractionMode = NumericEditInteractionModes.Text;
 					Dac0NumEdit.Focus();
 					break;
 				case SelectedOutputs.Output2:
-					Dac1NumEdit.InteractionMode = (NumericEditInteractionModes)4;
-					Dac0NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac2NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac3NumEdit.InteractionMode = (NumericEditInteractionModes)1;
+					Dac1NumEdit.InteractionMode = NumericEditInteractionModes.ArrowKeys;
+					Dac0NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac2NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac3NumEdit.InteractionMode = NumericEditInteractionModes.Text;
 					Dac1NumEdit.Focus();
 					break;
 				case SelectedOutputs.Output3:
-					Dac2NumEdit.InteractionMode = (NumericEditInteractionModes)4;
-					Dac1NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac3NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac0NumEdit.InteractionMode = (NumericEditInteractionModes)1;
+					Dac2NumEdit.InteractionMode = NumericEditInteractionModes.ArrowKeys;
+					Dac1NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac3NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac0NumEdit.InteractionMode = NumericEditInteractionModes.Text;
 					Dac2NumEdit.Focus();
 					break;
 				case SelectedOutputs.Output4:
-					Dac3NumEdit.InteractionMode = (NumericEditInteractionModes)4;
-					Dac0NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac1NumEdit.InteractionMode = (NumericEditInteractionModes)1;
-					Dac2NumEdit.InteractionMode = (NumericEditInteractionModes)1;
+					Dac3NumEdit.InteractionMode = NumericEditInteractionModes.ArrowKeys;
+					Dac0NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac1NumEdit.InteractionMode = NumericEditInteractionModes.Text;
+					Dac2NumEdit.InteractionMode = NumericEditInteractionModes.Text;
 					Dac3NumEdit.Focus();
 					break;
 				case SelectedOutputs.None:

@@ -166,7 +166,7 @@ namespace Tests
 				SetRemoteChannel(SelectedOutputs.Output2);
 				for(int k = 0; k < 4; k++)
 				{
-					Assert.Equal(k == 1 ? (NumericEditInteractionModes)4 : (NumericEditInteractionModes)1, w.Find<NumericEdit>("Dac" + k + "NumEdit").InteractionMode);
+					Assert.Equal(k == 1 ? NumericEditInteractionModes.ArrowKeys : NumericEditInteractionModes.Text, w.Find<NumericEdit>("Dac" + k + "NumEdit").InteractionMode);
 				}
 				Assert.True(w.Find<NumericEdit>("Dac1NumEdit").ContainsFocus);
 
