@@ -102,7 +102,7 @@ namespace BrilaNor.LCdriver
             // array is left as it was.
             byte[] buf = new byte[dataLen];
             for (int i = 0; i < dataLen; i++) { buf[i] = Cmd[i]; }
-            return ((CyUSBEndPoint)_DevList[DeviceNumber].InterruptOutEndPt).XferData(ref buf, ref dataLen);
+            return _DevList[DeviceNumber].InterruptOutEndPt.XferData(ref buf, ref dataLen);
         }
 
         private bool SendCmd(Byte[] Cmd)
@@ -110,7 +110,7 @@ namespace BrilaNor.LCdriver
             int data_len = Cmd.Length;
             byte[] buf = new byte[data_len];
             for (int i = 0; i < data_len; i++) { buf[i] = Cmd[i]; }
-            return ((CyUSBEndPoint)_Dev.InterruptOutEndPt).XferData(ref buf, ref data_len);
+            return _Dev.InterruptOutEndPt.XferData(ref buf, ref data_len);
         }
 
 
@@ -124,14 +124,14 @@ namespace BrilaNor.LCdriver
         {
             // Scales 0..8.8 V linearly onto 0..32767 counts and rounds to the nearest count. For
             // example, 4.4 V gives 16383.5, which rounds to 16384, and 8.8 V gives 32767.
-            UInt16 Counts = (UInt16)(Math.Round((double)__MaxDACCount / __MaxVoltage * V));
+            UInt16 Counts = (UInt16)(Math.Round(__MaxDACCount / __MaxVoltage * V));
             CountToDacBuffer(Counts, DACno);
             _DacCount[DACno] = Counts;
         }
 
         private void CountToDacBuffer(UInt16 Count, Byte DACno)
         {
-            _DacCmd[0] = (byte)(0);
+            _DacCmd[0] = 0;
             _DacCmd[1] = DACno;
             // The count goes out low byte first, in byte 2 then byte 3. For example, 16384 gives
             // byte 3 = 64 and byte 2 = 0.
@@ -150,7 +150,7 @@ namespace BrilaNor.LCdriver
             VoltageToDacCount(V, DACno);                    // Calculate output voltage.
             // This must come after VoltageToDacCount, which writes 0 into byte 0. 0xFF marks the
             // packet as a DAC command.
-            _DacCmd[0] = (byte)(0xFF);                      // Command type of CY class.
+            _DacCmd[0] = 0xFF;                              // Command type of CY class.
             return SendCmd(_DacCmd);                        // Send it to the dongle board
         }
 
@@ -161,7 +161,7 @@ namespace BrilaNor.LCdriver
             _DacCmd = new byte[4];
             VoltageToDacCount(V, DACno);                    // Calculate output voltage.
             // This must come after VoltageToDacCount, which writes 0 into byte 0.
-            _DacCmd[0] = (byte)(0xFF);                      // Command type of CY class.
+            _DacCmd[0] = 0xFF;                              // Command type of CY class.
             return SendCmd(_DacCmd, DeviceNumber);          // Send it to the dongle board
         }
 
@@ -175,7 +175,7 @@ namespace BrilaNor.LCdriver
             _Trig4 = Out4External;
             _DacCmd = new byte[2];
             // 0xFE marks a trigger packet. Byte 1 carries outputs 1 to 4 in bits 0 to 3.
-            _DacCmd[0] = (byte)(0xFE);
+            _DacCmd[0] = 0xFE;
             _DacCmd[1] = 0x00;
             if (_Trig1) { _DacCmd[1] |= 0x01; }
             if (_Trig2) { _DacCmd[1] |= 0x02; }
@@ -192,7 +192,7 @@ namespace BrilaNor.LCdriver
             _Trig3 = Out3External;
             _Trig4 = Out4External;
             _DacCmd = new byte[2];
-            _DacCmd[0] = (byte)(0xFE);
+            _DacCmd[0] = 0xFE;
             _DacCmd[1] = 0x00;
             if (_Trig1) { _DacCmd[1] |= 0x01; }
             if (_Trig2) { _DacCmd[1] |= 0x02; }

@@ -539,8 +539,7 @@ namespace TorlaRio
 				}
 				catch(Exception e)
 				{
-					DialogResult Dresult = (MessageBox.Show("Please connect the LC Driver to the USB port", e.Message, MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation));
-					if(Dresult == DialogResult.Cancel)
+					if(MessageBox.Show("Please connect the LC Driver to the USB port", e.Message, MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
 					{
 						// Cancel ends the whole process with exit code 0, so the constructor never
 						// returns without a driver.
@@ -597,8 +596,7 @@ namespace TorlaRio
 			// 2" sits at index 1, and index 1 is the device number used.
 			for(int k=0;k<_LCdriver.NumberOfDevicesConnected; k++)
 			{
-				string Str = "Device " + Convert.ToString(k+1);
-				DeviceSelectionBox.Items.Add(Str);
+				DeviceSelectionBox.Items.Add("Device " + Convert.ToString(k+1));
 			}
 			// This raises SelectedIndexChanged, which sets the active device to 0; if no units are
 			// reported the list is empty and this assignment throws.
@@ -776,25 +774,25 @@ namespace TorlaRio
 					// Setting the field raises its ValueChanged, which sees _ChangeDacVolt false,
 					// skips the device write, and sets the flag true again.
 					Dac0NumEdit.Value = Dac0Knob.Value;
-					_LCdriver.SetDACVoltage(Dac0Knob.Value, (byte)0, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac0Knob.Value, 0, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac1Knob))
 				{
 					Dac1NumEdit.Value = Dac1Knob.Value;
-					_LCdriver.SetDACVoltage(Dac1Knob.Value, (byte)1, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac1Knob.Value, 1, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac2Knob))
 				{
 					Dac2NumEdit.Value = Dac2Knob.Value;
-					_LCdriver.SetDACVoltage(Dac2Knob.Value, (byte)2, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac2Knob.Value, 2, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac3Knob))
 				{
 					Dac3NumEdit.Value = Dac3Knob.Value;
-					_LCdriver.SetDACVoltage(Dac3Knob.Value, (byte)3, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(Dac3Knob.Value, 3, _ActiveDeviceNumber);
 				}//End of if
 			}//End of if
 			// Sets the flag back for the next event, including when this call was an echo from the
@@ -828,25 +826,25 @@ namespace TorlaRio
 					// Setting the knob raises KnobValueChangeEvt, which skips its write because
 					// _ChangeDacVoltKnob is false and then sets that flag back to true.
 					Dac0Knob.Value = NumEdt.Value;
-					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)0, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, 0, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac1NumEdit))
 				{
 					Dac1Knob.Value = NumEdt.Value;
-					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)1, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, 1, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac2NumEdit))
 				{
 					Dac2Knob.Value = NumEdt.Value;
-					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)2, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, 2, _ActiveDeviceNumber);
 				}//End of if
 				
 				if(sender.Equals(Dac3NumEdit))
 				{
 					Dac3Knob.Value = NumEdt.Value;
-					_LCdriver.SetDACVoltage(NumEdt.Value, (byte)3, _ActiveDeviceNumber);
+					_LCdriver.SetDACVoltage(NumEdt.Value, 3, _ActiveDeviceNumber);
 				}//End of if
 			}//End of if
 			_ChangeDacVolt = true;
